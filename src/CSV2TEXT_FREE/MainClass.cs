@@ -41,7 +41,7 @@ class MainClass {
 			Assembly asm = Assembly.Load((byte[]) rm.GetObject(n));
 			list[n] = asm;
 			list[asm.FullName] = asm; //名前の少ない方も用意
-		} catch (Exception exc) {
+		} catch (Exception) {
 		}
 	}
 	
